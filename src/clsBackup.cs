@@ -1,0 +1,154 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using Microsoft.VisualBasic;
+
+namespace GBak
+{
+    public class clsBackup
+    {
+        public string Path;
+        public string FileName;
+        public frmMain Window;
+        struct GB_Header
+        {
+            public string Identification;
+            public DateTime Datum;
+            public int American;
+            public int English;
+            /// <summary>
+            /// All six length fields are written ahead of the text blocks, so Recover can use them
+            /// to split the concatenated data in the same order.
+            /// </summary>
+            public int French;
+            public int German;
+            public int Italien;
+            public int Spanish;
+            public string Info;
+        }
+        GB_Header Header;
+        private string[] Data;
+        public clsBackup()
+        {
+            Data = new string[5 + 1];
+        }
+        private bool CheckPath()
+        {
+            // Path has to end with a backslash at this point, which is why MakePath always runs
+            // before this check.
+            return File.Exists(Path + "gta3.exe");
+        }
+        private string ReadFile(string FileName)
+        {
+            string stReturn;
+            int tFile = FileSystem.FreeFile();
+            FileSystem.FileOpen(tFile, FileName, OpenMode.Binary, OpenAccess.Read, OpenShare.Shared, -1);
+            // The buffer is pre-filled with spaces to the file length because FileGet on a string
+            // reads exactly as many characters as the string already holds.
+            stReturn = (Strings.Space((int)FileSystem.FileLen(FileName)));
+            FileSystem.FileGet(tFile, ref stReturn);
+            FileSystem.FileClose(tFile);
+            return stReturn;
+        }
+        private void MakePath()
+        {
+            if (Strings.StrComp(Strings.Right(Path, 1), "\\") != 0)
+            {
+                Path += "\\";
+            }
+        }
+        private void ShowError()
+        {
+            Interaction.MsgBox(modFunctions.LoadLang(7, "Bitte wählen Sie den GTA III Pfad!"), MsgBoxStyle.Exclamation, null);
+        }
+        private void ReadAndPut(int ID, int Size, string FileName)
+        {
+            // Size comes from the backup header; a size of zero yields an empty buffer, so the
+            // target file is recreated empty.
+            string sData = Strings.Space(Size);
+            FileSystem.FileGet(ID, ref sData);
+            // The old file is deleted first because binary writes do not truncate, and a shorter
+            // restored file would otherwise keep stale bytes at its end.
+            if (System.IO.File.Exists(Path + "Text\\" + FileName))
+            {
+                FileSystem.Kill(Path + "Text\\" + FileName);
+            }
+            int tFile = FileSystem.FreeFile();
+            FileSystem.FileOpen(tFile, Path + "Text\\" + FileName, OpenMode.Binary, OpenAccess.Write, OpenShare.Default);
+            string stData = Strings.Space(Strings.Len(sData));
+            stData = sData;
+            FileSystem.FilePut(tFile, stData);
+            FileSystem.FileClose(tFile);
+        }
+        public void Backup()
+        {
+            MakePath();
+            if (!CheckPath())
+            {
+                ShowError();
+                return;
+            }
+            Header.Identification = "GBAK2";
+            // The timestamp is round-tripped through a formatted string, so sub-second precision
+            // is dropped; "hh" is a 12-hour field, so afternoon times come back as morning.
+            Header.Datum = Convert.ToDateTime(Strings.Format(DateAndTime.Now, "dd.MM.yyyy hh:mm:ss"));
+            Header.Info = "\r\n\r\n\r\nDiese Datei ist ein von GBak 2.0 erstelltes GXT Backup!\r\nSie finden GBak im Paket GPad auf http://www.gpad-tools.example\r\n\r\nDieses Format ist nicht mit älteren Sicherungskopien kompatibel!\r\n\r\n\r\n";
+            Data[0] = ReadFile(Path + "Text\\" + "American.gxt");
+            Header.American = Strings.Len(Data[0]);
+            Data[1] = ReadFile(Path + "Text\\" + "English.gxt");
+            Header.English = Strings.Len(Data[1]);
+            Data[2] = ReadFile(Path + "Text\\" + "French.gxt");
+            Header.French = Strings.Len(Data[2]);
+            Data[3] = ReadFile(Path + "Text\\" + "German.gxt");
+            Header.German = Strings.Len(Data[3]);
+            Data[4] = ReadFile(Path + "Text\\" + "Italien.gxt");
+            Header.Italien = Strings.Len(Data[4]);
+            Data[5] = ReadFile(Path + "Text\\" + "Spanish.gxt");
+            Header.Spanish = Strings.Len(Data[5]);
+            int tFile = FileSystem.FreeFile();
+            // The backup is opened for binary write without being truncated, so an existing longer
+            // file keeps its old trailing bytes after the new content.
+            FileSystem.FileOpen(tFile, FileName, OpenMode.Binary, OpenAccess.Write, OpenShare.LockReadWrite);
+            // Binary FilePut on a structure stores each variable-length string with a length
+            // prefix, which is why Recover can read the header back as one record.
+            FileSystem.FilePut(tFile, Header);
+            for (int iLoop = 0; iLoop <= 5; iLoop++)
+            {
+                // The loop must run over indexes 0 to 5 in the same order as the header fields,
+                // because Recover reads the blocks back by position.
+                string stData = Strings.Space(Strings.Len(Data[iLoop]));
+                stData = Data[iLoop];
+                FileSystem.FilePut(tFile, stData);
+            }
+            FileSystem.FileClose(tFile);
+            Interaction.MsgBox(modFunctions.LoadLang(8, "Sicherungskopie erstellt: ") + "\r\n" + FileName, MsgBoxStyle.Information, null);
+        }
+
+        public void Recover()
+        {
+            MakePath();
+            if (!CheckPath())
+            {
+                ShowError();
+                return;
+            }
+            int tFile = FileSystem.FreeFile();
+            FileSystem.FileOpen(tFile, FileName, OpenMode.Binary, OpenAccess.Read);
+            // The struct is boxed into a ValueType so that FileGet can fill it by reference; the
+            // result is then unboxed back into Header.
+            ValueType H = Header;
+            FileSystem.FileGet(tFile, ref H);
+            Header = (GB_Header)(H);
+            // The order of these calls must match the order used in Backup, because every call
+            // advances the shared file position by the stored size.
+            ReadAndPut(tFile, Header.American, "American.gxt");
+            ReadAndPut(tFile, Header.English, "English.gxt");
+            ReadAndPut(tFile, Header.French, "French.gxt");
+            ReadAndPut(tFile, Header.German, "German.gxt");
+            ReadAndPut(tFile, Header.Italien, "Italien.gxt");
+            ReadAndPut(tFile, Header.Spanish, "Spanish.gxt");
+            FileSystem.FileClose(tFile);
+            Interaction.MsgBox(modFunctions.LoadLang(9, "Sicherungskopie wiederhergestellt: ") + Header.Datum, MsgBoxStyle.Information, null);
+        }
+    }
+}
