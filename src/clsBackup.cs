@@ -90,8 +90,8 @@ namespace GBak
             }
             Header.Identification = "GBAK2";
             // The timestamp is round-tripped through a formatted string, so sub-second precision
-            // is dropped; "hh" is a 12-hour field, so afternoon times come back as morning.
-            Header.Datum = Convert.ToDateTime(Strings.Format(DateAndTime.Now, "dd.MM.yyyy hh:mm:ss"));
+            // is dropped.
+            Header.Datum = Convert.ToDateTime(Strings.Format(DateAndTime.Now, "dd.MM.yyyy HH:mm:ss"));
             Header.Info = "\r\n\r\n\r\nDiese Datei ist ein von GBak 2.0 erstelltes GXT Backup!\r\nSie finden GBak im Paket GPad auf http://www.gpad-tools.example\r\n\r\nDieses Format ist nicht mit älteren Sicherungskopien kompatibel!\r\n\r\n\r\n";
             Data[0] = ReadFile(Path + "Text\\" + "American.gxt");
             Header.American = Strings.Len(Data[0]);
