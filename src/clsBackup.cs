@@ -91,7 +91,7 @@ namespace GBak
             Header.Identification = "GBAK2";
             // The timestamp is round-tripped through a formatted string, so sub-second precision
             // is dropped.
-            Header.Datum = Convert.ToDateTime(Strings.Format(DateAndTime.Now, "dd.MM.yyyy HH:mm:ss"));
+            Header.Datum = DateTime.ParseExact(Strings.Format(DateAndTime.Now, "dd.MM.yyyy HH:mm:ss"), "dd.MM.yyyy HH:mm:ss", null);
             Header.Info = "\r\n\r\n\r\nDiese Datei ist ein von GBak 2.0 erstelltes GXT Backup!\r\nSie finden GBak im Paket GPad auf http://www.gpad-tools.example\r\n\r\nDieses Format ist nicht mit älteren Sicherungskopien kompatibel!\r\n\r\n\r\n";
             Data[0] = ReadFile(Path + "Text\\" + "American.gxt");
             Header.American = Strings.Len(Data[0]);
@@ -134,20 +134,31 @@ namespace GBak
             }
             int tFile = FileSystem.FreeFile();
             FileSystem.FileOpen(tFile, FileName, OpenMode.Binary, OpenAccess.Read);
-            // The struct is boxed into a ValueType so that FileGet can fill it by reference; the
-            // result is then unboxed back into Header.
-            ValueType H = Header;
-            FileSystem.FileGet(tFile, ref H);
-            Header = (GB_Header)(H);
-            // The order of these calls must match the order used in Backup, because every call
-            // advances the shared file position by the stored size.
-            ReadAndPut(tFile, Header.American, "American.gxt");
-            ReadAndPut(tFile, Header.English, "English.gxt");
-            ReadAndPut(tFile, Header.French, "French.gxt");
-            ReadAndPut(tFile, Header.German, "German.gxt");
-            ReadAndPut(tFile, Header.Italien, "Italien.gxt");
-            ReadAndPut(tFile, Header.Spanish, "Spanish.gxt");
-            FileSystem.FileClose(tFile);
+            try
+            {
+                // The struct is boxed into a ValueType so that FileGet can fill it by reference; the
+                // result is then unboxed back into Header.
+                ValueType H = Header;
+                FileSystem.FileGet(tFile, ref H);
+                Header = (GB_Header)(H);
+                if (Strings.StrComp(Header.Identification, "GBAK2") != 0)
+                {
+                    Interaction.MsgBox("Diese Datei ist keine Sicherungskopie von GBak 2.0!", MsgBoxStyle.Exclamation, null);
+                    return;
+                }
+                // The order of these calls must match the order used in Backup, because every call
+                // advances the shared file position by the stored size.
+                ReadAndPut(tFile, Header.American, "American.gxt");
+                ReadAndPut(tFile, Header.English, "English.gxt");
+                ReadAndPut(tFile, Header.French, "French.gxt");
+                ReadAndPut(tFile, Header.German, "German.gxt");
+                ReadAndPut(tFile, Header.Italien, "Italien.gxt");
+                ReadAndPut(tFile, Header.Spanish, "Spanish.gxt");
+            }
+            finally
+            {
+                FileSystem.FileClose(tFile);
+            }
             Interaction.MsgBox(modFunctions.LoadLang(9, "Sicherungskopie wiederhergestellt: ") + Header.Datum, MsgBoxStyle.Information, null);
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -11,6 +12,7 @@ public class GBakTests : IDisposable
     static readonly string[] GxtFiles = { "American.gxt", "English.gxt", "French.gxt", "German.gxt", "Italien.gxt", "Spanish.gxt" };
     readonly string Folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
     readonly string OldFolder = Environment.CurrentDirectory;
+    readonly CultureInfo OldCulture = CultureInfo.CurrentCulture;
 
     public GBakTests()
     {
@@ -20,6 +22,7 @@ public class GBakTests : IDisposable
     public void Dispose()
     {
         Environment.CurrentDirectory = OldFolder;
+        CultureInfo.CurrentCulture = OldCulture;
         Directory.Delete(Folder, true);
     }
 
@@ -54,10 +57,16 @@ public class GBakTests : IDisposable
             File.WriteAllBytes(Path.Combine(Folder, "Text", GxtFiles[i]), Original[i]);
         }
         string BackupFile = Path.Combine(Folder, "Backup.gbk");
+        string ZeroFile = Path.Combine(Folder, "Zero.gbk");
+        File.WriteAllBytes(ZeroFile, new byte[40]);
+        CultureInfo.CurrentCulture = new CultureInfo("en-US");
         using (frmMain Window = new frmMain())
         {
             Click(Window, "cmdBackup", Folder, BackupFile);
-            Assert.True(File.Exists(BackupFile));
+            DateTime Stored = DateTime.FromOADate(BitConverter.ToDouble(File.ReadAllBytes(BackupFile), 7));
+            Assert.InRange((DateTime.Now - Stored).TotalSeconds, 0, 60);
+            Click(Window, "cmdRecover", Folder, ZeroFile);
+            Assert.Equal(Original[0], File.ReadAllBytes(Path.Combine(Folder, "Text", GxtFiles[0])));
             File.WriteAllBytes(Path.Combine(Folder, "Text", GxtFiles[1]), new byte[] { 1, 2, 3 });
             File.Delete(Path.Combine(Folder, "Text", GxtFiles[4]));
             Click(Window, "cmdRecover", Folder, BackupFile);
