@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Windows.Forms;
 using Microsoft.VisualBasic;
 
 namespace GBak
@@ -14,12 +13,10 @@ namespace GBak
         {
             public string Identification;
             public DateTime Datum;
+            // All six length fields are written ahead of the text blocks, so Recover can use them
+            // to split the concatenated data in the same order.
             public int American;
             public int English;
-            /// <summary>
-            /// All six length fields are written ahead of the text blocks, so Recover can use them
-            /// to split the concatenated data in the same order.
-            /// </summary>
             public int French;
             public int German;
             public int Italien;
@@ -30,7 +27,7 @@ namespace GBak
         private string[] Data;
         public clsBackup()
         {
-            Data = new string[5 + 1];
+            Data = new string[6];
         }
         private bool CheckPath()
         {
@@ -45,7 +42,7 @@ namespace GBak
             FileSystem.FileOpen(tFile, FileName, OpenMode.Binary, OpenAccess.Read, OpenShare.Shared, -1);
             // The buffer is pre-filled with spaces to the file length because FileGet on a string
             // reads exactly as many characters as the string already holds.
-            stReturn = (Strings.Space((int)FileSystem.FileLen(FileName)));
+            stReturn = Strings.Space((int)FileSystem.FileLen(FileName));
             FileSystem.FileGet(tFile, ref stReturn);
             FileSystem.FileClose(tFile);
             return stReturn;
@@ -69,15 +66,13 @@ namespace GBak
             FileSystem.FileGet(ID, ref sData);
             // The old file is deleted first because binary writes do not truncate, and a shorter
             // restored file would otherwise keep stale bytes at its end.
-            if (System.IO.File.Exists(Path + "Text\\" + FileName))
+            if (File.Exists(Path + "Text\\" + FileName))
             {
                 FileSystem.Kill(Path + "Text\\" + FileName);
             }
             int tFile = FileSystem.FreeFile();
             FileSystem.FileOpen(tFile, Path + "Text\\" + FileName, OpenMode.Binary, OpenAccess.Write, OpenShare.Default);
-            string stData = Strings.Space(Strings.Len(sData));
-            stData = sData;
-            FileSystem.FilePut(tFile, stData);
+            FileSystem.FilePut(tFile, sData);
             FileSystem.FileClose(tFile);
         }
         public void Backup()
@@ -116,9 +111,7 @@ namespace GBak
             {
                 // The loop must run over indexes 0 to 5 in the same order as the header fields,
                 // because Recover reads the blocks back by position.
-                string stData = Strings.Space(Strings.Len(Data[iLoop]));
-                stData = Data[iLoop];
-                FileSystem.FilePut(tFile, stData);
+                FileSystem.FilePut(tFile, Data[iLoop]);
             }
             FileSystem.FileClose(tFile);
             Interaction.MsgBox(modFunctions.LoadLang(8, "Sicherungskopie erstellt: ") + "\r\n" + FileName, MsgBoxStyle.Information, null);
@@ -140,7 +133,7 @@ namespace GBak
                 // result is then unboxed back into Header.
                 ValueType H = Header;
                 FileSystem.FileGet(tFile, ref H);
-                Header = (GB_Header)(H);
+                Header = (GB_Header)H;
                 if (Strings.StrComp(Header.Identification, "GBAK2") != 0)
                 {
                     Interaction.MsgBox("Diese Datei ist keine Sicherungskopie von GBak 2.0!", MsgBoxStyle.Exclamation, null);
