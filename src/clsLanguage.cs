@@ -67,7 +67,7 @@ namespace GBak
                 {
                     // For example, Lower 1 and Upper 40 give 40 entries indexed 0 to 39, one entry
                     // per stored string.
-                    Node = new string[(Header.Upper - Header.Lower + 1) - 1 + 1];
+                    Node = new string[Header.Upper - Header.Lower + 1];
                     // The header cypher is itself encrypted with a fixed key; once decrypted, it
                     // becomes the key used for every node string.
                     string PassWord = Encode(Header.Cypher);
@@ -83,13 +83,11 @@ namespace GBak
         }
         private string AppPath()
         {
-            string Value;
             string FullPfad = Assembly.GetExecutingAssembly().Location;
             // The returned path keeps its trailing backslash, so file names can be appended
             // directly.
             int LetztesZeichen = Strings.InStrRev(FullPfad, "\\", -1, CompareMethod.Binary);
-            Value = Strings.Left(FullPfad, LetztesZeichen);
-            return Value;
+            return Strings.Left(FullPfad, LetztesZeichen);
         }
         //==================================================================
         //Eine Datei einlesen
@@ -99,7 +97,7 @@ namespace GBak
             string stReturn;
             int tFile = FileSystem.FreeFile();
             FileSystem.FileOpen(tFile, FileName, OpenMode.Binary, OpenAccess.Default, OpenShare.Default, -1);
-            stReturn = (Strings.Space((int)FileSystem.FileLen(FileName)));
+            stReturn = Strings.Space((int)FileSystem.FileLen(FileName));
             FileSystem.FileGet(tFile, ref stReturn);
             FileSystem.FileClose(tFile);
             return stReturn;
@@ -109,7 +107,7 @@ namespace GBak
         //==================================================================
         private string Encrypt(string Secret, string PassWord)
         {
-            string stTemp, stTemp2 = null;
+            string stReturn = null;
             int lLaenge, lLaenge2;
             lLaenge = Strings.Len(PassWord);
             lLaenge2 = Strings.Len(Secret);
@@ -118,25 +116,24 @@ namespace GBak
                 // This picks the password character cyclically with 1-based Mid: with a length of
                 // 4, positions 1,2,3,4,5 map to 1,2,3,4,1, since a remainder of 0 is replaced by
                 // the length.
-                stTemp = Strings.Asc(Strings.Mid(PassWord, iLoop % lLaenge + lLaenge * Convert.ToInt32(iLoop % lLaenge == 0), 1)).ToString();
+                int iKey = Strings.Asc(Strings.Mid(PassWord, iLoop % lLaenge + lLaenge * Convert.ToInt32(iLoop % lLaenge == 0), 1));
                 // XOR with the same key undoes itself, so this method both encrypts and decrypts;
                 // an empty password would make the modulo divide by zero.
-                stTemp2 = stTemp2 + Strings.Chr(Strings.Asc(Strings.Mid(Secret, iLoop, 1)) ^ Convert.ToInt32(stTemp));
+                stReturn = stReturn + Strings.Chr(Strings.Asc(Strings.Mid(Secret, iLoop, 1)) ^ iKey);
                 // On long strings this keeps the window responsive every 1000 characters.
                 if (iLoop % 1000 == 0) { Application.DoEvents(); }
             }
-            return stTemp2;
+            return stReturn;
         }
         private string Encode(string Data)
         {
-            string Value = Encrypt(Data, "LANGUAGE_FILE_KEY_PLACEHOLDER");
-            return Value;
+            return Encrypt(Data, "LANGUAGE_FILE_KEY_PLACEHOLDER");
         }
         public static object VB6ReadString(int FileID, ref string Value)
         {
             // The string format is a 16-bit length followed by the characters; a length of zero
             // leaves Value unchanged instead of clearing it.
-            short Length = new short();
+            short Length = 0;
             FileSystem.FileGet(FileID, ref Length);
             if (Length != 0)
             {
