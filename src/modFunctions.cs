@@ -1,4 +1,3 @@
-using System.Text;
 using System.Reflection;
 using Microsoft.VisualBasic;
 
@@ -9,11 +8,9 @@ namespace GBak
         public static clsLanguage LangLoader = new clsLanguage();
         public static string AppPath()
         {
-            string Value;
             string FullPfad = Assembly.GetExecutingAssembly().Location;
-            long LetztesZeichen = Strings.InStrRev(FullPfad, "\\", -1, CompareMethod.Binary);
-            Value = Strings.Left(FullPfad, (int)LetztesZeichen);
-            return Value;
+            int LetztesZeichen = Strings.InStrRev(FullPfad, "\\", -1, CompareMethod.Binary);
+            return Strings.Left(FullPfad, LetztesZeichen);
         }
         public static string LoadLang(int ID, string Original)
         {
